@@ -174,8 +174,8 @@ namespace AsteroidDaredevilPilotSimulator
                 }
 
 
-                // For example, 75.25 s reads roughly "SURVIVED 1:15:250".
-                string timer = string.Format("SURVIVED {0}:{1:00}:{2:000}", Math.Floor(timeSinceStart / 60), timeSinceStart % 60, (timeSinceStart * 1000) % 1000);
+                // For example, 75.25 s reads "SURVIVED 1:15:250" and 59.7 s reads "SURVIVED 0:59:700".
+                string timer = string.Format("SURVIVED {0}:{1:00}:{2:000}", Math.Floor(timeSinceStart / 60), Math.Floor(timeSinceStart % 60), Math.Floor((timeSinceStart * 1000) % 1000));
                 spriteBatch.DrawString(theFont, timer, new Vector2(5, 530), Color.Red);
             }
 

@@ -15,5 +15,13 @@ namespace AsteroidDaredevilPilotSimulator
             game.Step(0);
             Assert.All(game.Read(new Rectangle(10, 300, 60, 32)), pixel => Assert.NotEqual(Color.Black, pixel));
         }
+
+        [Fact]
+        public void TimerCutsSecondsAndMillisecondsDown()
+        {
+            using TestGame game = TestGame.Playing();
+            game.Step(59.7);
+            Assert.True(game.Shows("theFont", "SURVIVED 0:59:700", new Vector2(5, 530)));
+        }
     }
 }
