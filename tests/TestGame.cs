@@ -9,14 +9,22 @@ using Microsoft.Xna.Framework.Input;
 
 namespace AsteroidDaredevilPilotSimulator
 {
-    /// <summary>
-    /// The real game, stepped with a made-up GameTime; reads its private fields and its back buffer.
-    /// </summary>
+    // The real game, stepped with a made-up GameTime; reads its private fields and its back buffer.
     class TestGame : AsteroidGame
     {
         // Called after each Update of Run() with the frame's number; false ends the run.
         public Func<int, bool> EachFrame;
         private int frame;
+
+        // Every game stays alive and undisposed to the end of the tests: once one is disposed or
+        // finalized, the next one's Run() crashes in Mesa's GLX deleting the old GL context, and
+        // its sounds no longer play.
+        private static readonly List<TestGame> all = new List<TestGame>();
+
+        public TestGame()
+        {
+            all.Add(this);
+        }
 
         public static TestGame Started()
         {
@@ -68,13 +76,14 @@ namespace AsteroidDaredevilPilotSimulator
         // Whether the frame holds, at that place, what the game's font draws of the text in red.
         public bool Shows(string font, string text, Vector2 at)
         {
-            Vector2 size = Get<SpriteFont>(font).MeasureString(text);
+            SpriteFont spriteFont = Get<SpriteFont>(font);
+            Vector2 size = spriteFont.MeasureString(text);
             Rectangle area = new Rectangle((int)at.X, (int)at.Y, (int)size.X, (int)size.Y);
             Color[] shown = Read(area);
             SpriteBatch batch = Get<SpriteBatch>("spriteBatch");
             GraphicsDevice.Clear(Color.Black);
             batch.Begin();
-            batch.DrawString(Get<SpriteFont>(font), text, at, Color.Red);
+            batch.DrawString(spriteFont, text, at, Color.Red);
             batch.End();
             return shown.SequenceEqual(Read(area));
         }
