@@ -20,7 +20,7 @@ namespace AsteroidDaredevilPilotSimulator
         private List<Asteroid> asteroids;
         private Texture2D shipSprite;
         private Texture2D asteroidSprite;
-        private SpriteFont theFont;
+        private SpriteFont mainFont;
         private SpriteFont bigFont;
         private SoundEffect explosion;
         private Random rand;
@@ -76,7 +76,7 @@ namespace AsteroidDaredevilPilotSimulator
             spriteBatch = new SpriteBatch(GraphicsDevice);
             shipSprite = Content.Load<Texture2D>("ship");
             asteroidSprite = Content.Load<Texture2D>("asteroid");
-            theFont = Content.Load<SpriteFont>("MainFont");
+            mainFont = Content.Load<SpriteFont>("MainFont");
             bigFont = Content.Load<SpriteFont>("BigFont");
             explosion = Content.Load<SoundEffect>("explosion");
         }
@@ -176,13 +176,13 @@ namespace AsteroidDaredevilPilotSimulator
 
                 // For example, 75.25 s reads "SURVIVED 1:15:250" and 59.7 s reads "SURVIVED 0:59:700".
                 string timer = string.Format("SURVIVED {0}:{1:00}:{2:000}", Math.Floor(timeSinceStart / 60), Math.Floor(timeSinceStart % 60), Math.Floor((timeSinceStart * 1000) % 1000));
-                spriteBatch.DrawString(theFont, timer, new Vector2(5, 530), Color.Red);
+                spriteBatch.DrawString(mainFont, timer, new Vector2(5, 530), Color.Red);
             }
 
             spriteBatch.Draw(shipSprite, ship.Position, Color.White);
             if (dead)
             {
-                spriteBatch.DrawString(theFont, HELP_TEXT, new Vector2(50, 50), Color.Red);
+                spriteBatch.DrawString(mainFont, HELP_TEXT, new Vector2(50, 50), Color.Red);
             }
             spriteBatch.End();
 

@@ -20,7 +20,7 @@ namespace AsteroidDaredevilPilotSimulator
         {
             TestGame game = TestGame.Playing();
             game.Step(59.7);
-            Assert.True(game.Shows("theFont", "SURVIVED 0:59:700", new Vector2(5, 530)));
+            Assert.True(game.Shows("mainFont", "SURVIVED 0:59:700", new Vector2(5, 530)));
         }
 
         [Fact]
@@ -106,7 +106,7 @@ namespace AsteroidDaredevilPilotSimulator
             Assert.True(game.Get<bool>("dead"));
             Assert.Equal(crashed, game.Asteroids);
             Assert.Equal(0f, game.Get<float>("timeSinceStart"));
-            Assert.True(game.Shows("theFont", game.HELP_TEXT, new Vector2(50, 50)));
+            Assert.True(game.Shows("mainFont", game.HELP_TEXT, new Vector2(50, 50)));
         }
 
         [Fact]
