@@ -29,7 +29,7 @@ namespace AsteroidDaredevilPilotSimulator
         private float countdown = 5.5f;
         private float speedVariance = 200;
         private bool dead;
-        // rist of types for colision checkIng
+        // Asteroid radius and ship points for collision checking
         public readonly float ASTEROID_BASE_RADIUS = 61;
         public readonly Vector2 SHIP_TIP_POSITION = new Vector2(58, 16);
         public readonly Vector2 SHIP_UPPER_SIDE_POSITION = new Vector2(2, 1);
