@@ -198,12 +198,9 @@ namespace AsteroidDaredevilPilotSimulator
 
             // Tests three points on the ship, its tip and both rear corners, against a circle of
             // radius 61*Size around the asteroid centre; Size 0.3 gives 18.3.
-            Vector2 distV1 = a.Position - ship.Position - SHIP_TIP_POSITION;
+            distance1 = (a.Position - ship.Position - SHIP_TIP_POSITION).Length();
 
-            distance1 = distV1.Length();
-
-            Vector2 distV2 = a.Position - ship.Position - SHIP_UPPER_SIDE_POSITION;
-            distance2 = distV2.Length();
+            distance2 = (a.Position - ship.Position - SHIP_UPPER_SIDE_POSITION).Length();
 
             distance3 = (a.Position - ship.Position - SHIP_LOWER_SIDE_POSITION).Length();
 
