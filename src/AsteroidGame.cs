@@ -108,23 +108,23 @@ namespace AsteroidDaredevilPilotSimulator
                 for (int i = 0; i < asteroids.Count; ++i)
                 {
                     Asteroid a = asteroids[i];
-                    Vector2 position1 = asteroids[i].Position;
+                    Vector2 asteroidPosition = asteroids[i].Position;
 
-                    position1.X -= asteroids[i].Speed * (float)gameTime.ElapsedGameTime.TotalSeconds;
-                    a.Position = position1;
+                    asteroidPosition.X -= asteroids[i].Speed * (float)gameTime.ElapsedGameTime.TotalSeconds;
+                    a.Position = asteroidPosition;
 
                     // Position is the sprite's scaled centre (origin 64,64), so respawn waits
                     // until the centre is 64*Size past the left edge.
-                    if (position1.X < -64 * a.Size)
+                    if (asteroidPosition.X < -64 * a.Size)
                     {
-                        position1.X = rand.Next(820, 900);
-                        position1.Y = rand.Next(650) - 50;
+                        asteroidPosition.X = rand.Next(820, 900);
+                        asteroidPosition.Y = rand.Next(650) - 50;
                         a.Rotation = (float)rand.NextDouble() * (float)Math.PI;
                         a.Size = ((float)rand.NextDouble() * 0.4f) + 0.1f;
                         // Speed falls in [speedVariance/2, 1.5*speedVariance); for example, 200
                         // gives 100 to 300.
                         a.Speed = (((float)rand.NextDouble()) * speedVariance) + speedVariance / 2;
-                        a.Position = position1;
+                        a.Position = asteroidPosition;
                     }
                     // Asteroid is a struct, so the changed copy must be stored back or the move is
                     // lost.
